@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Decal : MonoBehaviour
+{
+    public void StartDecal()
+    {
+        Main.All_decals.Add(this.gameObject);
+    }
+}
