@@ -161,8 +161,8 @@ public class Level : MonoBehaviour
     public void NextLevel(bool justreturn)
     {
         timer = false;
-        Main.HideScreen(true);
-        Main.hide_scripts.StartLoader(5);
+        Main.HideScreen(true, true);
+        Main.hide_scripts.StartLoader(5, 0);
         Main.pl.StopPlayer();
 
         id_level++;
@@ -224,7 +224,7 @@ public class Level : MonoBehaviour
 
                         Main.music_c.SetMainClip();
 
-                        Main.HideScreen(false);
+                        Main.HideScreen(false, true);
                         Main.pl.OffAllEffects();
                     }
 
@@ -236,7 +236,7 @@ public class Level : MonoBehaviour
                     DestroyLevel();
                     Main.main_menu.ReturnInMainMenu();
 
-                    Main.HideScreen(false);
+                    Main.HideScreen(false, true);
                     Main.pl.OffAllEffects();
                 }
 
@@ -1074,7 +1074,7 @@ public class Level : MonoBehaviour
                     }
                     break;
                 case 4:
-                    Main.hide_scripts.StartLoader(6);
+                    Main.hide_scripts.StartLoader(6, 0);
                     StartCoroutine(nextgenerate());
                     break;
             }
@@ -1151,7 +1151,7 @@ public class Level : MonoBehaviour
             {
                 Main.music_c.SetRandomMusic();
 
-                Main.HideScreen(false);
+                Main.HideScreen(false, true);
                 for (int i = 0; i < spawns.Count; i++)
                 {
                     spawns[i].StartSpawner();

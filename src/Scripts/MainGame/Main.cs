@@ -185,7 +185,7 @@ public class Main : MonoBehaviour
         else
         {
             max_record = 0;
-            PlayerPrefs.GetInt("max_record", max_record);
+            PlayerPrefs.SetInt("max_record", max_record);
         }
     }
     

@@ -165,7 +165,7 @@ public class Player : MonoBehaviour
                 {
                     if (trigger_obj.tag == "NextLevel")
                     {
-                        Main.level.NextLevel();
+                        Main.level.NextLevel(false);
                     }
                 }
             }

@@ -1,0 +1,296 @@
+// Stand-in for the Unity engine, not Unity: plain physics. Colliders are boxes in the world;
+// triggers send OnTriggerEnter/OnTriggerExit; rays hit enabled non-trigger colliders; the
+// CharacterController stops at walls and stands on floors; a NavMeshAgent walks straight.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Impulse }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic, useGravity = true;
+        public void AddForce(Vector3 force, ForceMode mode) { }
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        protected abstract void LocalBox(out Vector3 center, out Vector3 size);
+
+        internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
+
+        // The box in the world that holds the local box as the transform places it.
+        internal void WorldBox(out Vector3 min, out Vector3 max)
+        {
+            LocalBox(out var c, out var s);
+            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            max = -min;
+            for (int i = 0; i < 8; i++)
+            {
+                var p = transform.TransformPoint(c + new Vector3((i & 1) == 0 ? -s.x : s.x, (i & 2) == 0 ? -s.y : s.y, (i & 4) == 0 ? -s.z : s.z) / 2);
+                min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+                max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+            }
+        }
+
+        // The Rigidbody or CharacterController that carries the collider, on it or a parent.
+        internal Component Body
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    Component b = t.GetComponent<Rigidbody>() ?? (Component)t.GetComponent<CharacterController>();
+                    if (b != null) return b;
+                }
+                return null;
+            }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center, size = Vector3.one;
+        protected override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f, height = 2f;
+        protected override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(radius * 2, height, radius * 2); }
+    }
+
+    public class CharacterController : CapsuleCollider
+    {
+        public float stepOffset = 0.3f;
+        public bool isGrounded { get; private set; }
+
+        // Moves by the motion, but not sideways into a solid collider above the feet, and not
+        // down through a solid collider under the feet.
+        public void Move(Vector3 motion)
+        {
+            if (!enabled) return;
+            Vector3 pos = transform.position;
+            var side = new Vector3(motion.x, 0, motion.z);
+            if (Free(pos + side)) pos += side;
+            else if (Free(pos + new Vector3(motion.x, 0, 0))) pos.x += motion.x;
+            else if (Free(pos + new Vector3(0, 0, motion.z))) pos.z += motion.z;
+            float feet = pos.y + center.y - height / 2, ground = Ground(pos, feet);
+            pos.y = Math.Max(feet + motion.y, ground) - center.y + height / 2;
+            transform.position = pos;
+            isGrounded = Math.Abs(Math.Max(feet + motion.y, ground) - ground) < 0.01f;
+        }
+
+        void Box(Vector3 pos, out Vector3 min, out Vector3 max)
+        {
+            min = pos + center - new Vector3(radius, height / 2, radius);
+            max = pos + center + new Vector3(radius, height / 2, radius);
+        }
+
+        bool Mine(Collider c) => c == this || c.transform == transform || c.transform.parent == transform;
+
+        bool Free(Vector3 pos)
+        {
+            Box(pos, out var min, out var max);
+            min.y += stepOffset;
+            foreach (var c in Physics.Solids())
+                if (!Mine(c))
+                {
+                    c.WorldBox(out var cmin, out var cmax);
+                    if (Physics.Overlap(min, max, cmin, cmax)) return false;
+                }
+            return true;
+        }
+
+        // The top of the highest solid collider under the feet, or minus infinity.
+        float Ground(Vector3 pos, float feet)
+        {
+            Box(pos, out var min, out var max);
+            float top = float.NegativeInfinity;
+            foreach (var c in Physics.Solids())
+                if (!Mine(c))
+                {
+                    c.WorldBox(out var cmin, out var cmax);
+                    if (cmin.x < max.x && cmax.x > min.x && cmin.z < max.z && cmax.z > min.z && cmax.y <= feet + 0.01f)
+                        top = Math.Max(top, cmax.y);
+                }
+            return top;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public float distance;
+        public Collider collider;
+        public Transform transform => collider?.transform;
+    }
+
+    public struct LayerMask
+    {
+        // The project's layers: Unity's built-in ones and the game's "Level".
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Level" };
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        public static int NameToLayer(string name) => Array.IndexOf(names, name);
+        public static int GetMask(params string[] layers)
+        {
+            int mask = 0;
+            foreach (var l in layers) if (NameToLayer(l) >= 0) mask |= 1 << NameToLayer(l);
+            return mask;
+        }
+    }
+
+    public static class Physics
+    {
+        internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+
+        internal static bool Overlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax) =>
+            amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y && amin.z < bmax.z && amax.z > bmin.z;
+
+        static IEnumerable<Collider> All()
+        {
+            foreach (var go in Engine.objects)
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components) if (c is Collider col && col.enabled) yield return col;
+        }
+
+        internal static IEnumerable<Collider> Solids()
+        {
+            foreach (var c in All()) if (!c.isTrigger) yield return c;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) =>
+            Raycast(origin, direction, out hit, Mathf.Infinity, ~0);
+
+        // The nearest solid collider on the layers of the mask that the ray meets; a collider
+        // that holds the origin is not met.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
+        {
+            hit = default;
+            Vector3 d = direction.normalized;
+            if (d.magnitude == 0) return false;
+            float best = maxDistance;
+            foreach (var c in Solids())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                c.WorldBox(out var min, out var max);
+                float enter = 0, exit = float.MaxValue;
+                bool inside = true, miss = false;
+                for (int a = 0; a < 3 && !miss; a++)
+                {
+                    float o = a == 0 ? origin.x : a == 1 ? origin.y : origin.z, v = a == 0 ? d.x : a == 1 ? d.y : d.z;
+                    float lo = a == 0 ? min.x : a == 1 ? min.y : min.z, hi = a == 0 ? max.x : a == 1 ? max.y : max.z;
+                    inside &= o >= lo && o <= hi;
+                    if (Math.Abs(v) < 1e-9f) { miss = o < lo || o > hi; continue; }
+                    float t1 = (lo - o) / v, t2 = (hi - o) / v;
+                    enter = Math.Max(enter, Math.Min(t1, t2));
+                    exit = Math.Min(exit, Math.Max(t1, t2));
+                }
+                if (miss || inside || enter > exit || enter > best) continue;
+                best = enter;
+                hit = new RaycastHit { point = origin + d * enter, distance = enter, collider = c };
+            }
+            return hit.collider != null;
+        }
+
+        // Enter and exit messages for triggers that start or stop overlapping another collider,
+        // where one of the two is carried by a Rigidbody or a CharacterController.
+        internal static void CheckTriggers()
+        {
+            var all = new List<Collider>(All());
+            var boxes = new List<(Vector3, Vector3)>();
+            var bodies = new List<Component>();
+            foreach (var c in all)
+            {
+                c.WorldBox(out var min, out var max);
+                boxes.Add((min, max));
+                bodies.Add(c.Body);
+            }
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                if (bodies[i] == null) continue;
+                for (int j = 0; j < all.Count; j++)
+                {
+                    if (i == j || (!all[i].isTrigger && !all[j].isTrigger) || bodies[j] == bodies[i]) continue;
+                    if (bodies[j] != null && j < i) continue;
+                    if (Overlap(boxes[i].Item1, boxes[i].Item2, boxes[j].Item1, boxes[j].Item2)) now.Add((all[i], all[j]));
+                }
+            }
+            foreach (var pair in contacts)
+                if (!now.Contains(pair) && pair.Item1.Live && pair.Item2.Live) Message(pair, "OnTriggerExit");
+            foreach (var pair in now)
+                if (!contacts.Contains(pair)) Message(pair, "OnTriggerEnter");
+            contacts.Clear();
+            contacts.UnionWith(now);
+        }
+
+        static void Message((Collider, Collider) pair, string name)
+        {
+            Tell(pair.Item1, pair.Item2, name);
+            Tell(pair.Item2, pair.Item1, name);
+        }
+
+        // To the scripts on the collider's object and on its body's object.
+        static void Tell(Collider to, Collider other, string name)
+        {
+            Engine.SendToObject(to.gameObject, name, other);
+            var body = to.Body;
+            if (body != null && body.gameObject != to.gameObject) Engine.SendToObject(body.gameObject, name, other);
+        }
+    }
+}
+
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f, baseOffset, stoppingDistance;
+        public bool updateRotation = true;
+        public Vector3 velocity { get; private set; }
+        public float remainingDistance { get; private set; }
+        Vector3 destination;
+        bool has_path;
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            has_path = true;
+            Walk(0);
+            return true;
+        }
+
+        // Straight toward the destination at its speed, on the navigation mesh's plane at height 0.
+        void Walk(float dt)
+        {
+            Vector3 pos = transform.position;
+            var to = new Vector3(destination.x - pos.x, 0, destination.z - pos.z);
+            remainingDistance = to.magnitude;
+            velocity = remainingDistance > stoppingDistance ? to.normalized * speed : Vector3.zero;
+            float step = Math.Min(speed * dt, remainingDistance);
+            transform.position = new Vector3(pos.x, baseOffset, pos.z) + to.normalized * step;
+        }
+
+        internal static void MoveAll()
+        {
+            foreach (var go in Engine.objects.ToArray())
+                if (go.activeInHierarchy && go.GetComponent<NavMeshAgent>() is NavMeshAgent a && a.enabled && a.has_path) a.Walk(Time.deltaTime);
+        }
+    }
+}
+
+namespace Unity.AI.Navigation
+{
+    // Bakes nothing: the agents walk straight.
+    public class NavMeshSurface : UnityEngine.Behaviour
+    {
+        public void BuildNavMesh() { }
+        public void RemoveData() { }
+    }
+}
