@@ -121,8 +121,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var go in Engine.objects)
-                    if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c) return c;
+                foreach (var c in Engine.Live())
+                    if (c is Camera cam && c.tag == "MainCamera") return cam;
                 return null;
             }
         }

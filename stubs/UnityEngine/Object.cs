@@ -22,7 +22,7 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Engine.destroyQueue.Add(go);
-            else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
+            else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; Engine.structure++; }
         }
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, null, null);
@@ -62,6 +62,7 @@ namespace UnityEngine
             transform = new Transform { gameObject = this };
             components.Add(transform);
             Engine.objects.Add(this);
+            Engine.structure++;
         }
 
         public bool activeSelf => active;
@@ -71,6 +72,7 @@ namespace UnityEngine
         {
             if (active == value) return;
             active = value;
+            Engine.structure++;
             if (value) Engine.Wake(this);
         }
 
@@ -87,6 +89,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            Engine.structure++;
             if (activeInHierarchy) Engine.Wake(this);
             return c;
         }
@@ -137,8 +140,12 @@ namespace UnityEngine
         Vector3 local_position;
         Quaternion local_rotation = Quaternion.identity;
         Transform parent_t;
+        Vector3 local_scale = Vector3.one;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localScale = Vector3.one;
+        internal int version;
+
+        // Changes whenever this transform or a parent moves, turns or scales.
+        internal int Stamp => version + (parent_t == null ? 0 : parent_t.Stamp);
 
         public Transform parent { get => parent_t; set => SetParent(value); }
         public int childCount => children.Count;
@@ -153,24 +160,27 @@ namespace UnityEngine
             parent_t?.children.Remove(this);
             parent_t = p;
             p?.children.Add(this);
+            version++;
+            Engine.structure++;
             position = wp;
             rotation = wr;
         }
 
-        public Vector3 localPosition { get => local_position; set => local_position = value; }
-        public Quaternion localRotation { get => local_rotation; set => local_rotation = value; }
+        public Vector3 localPosition { get => local_position; set { local_position = value; version++; } }
+        public Quaternion localRotation { get => local_rotation; set { local_rotation = value; version++; } }
+        public Vector3 localScale { get => local_scale; set { local_scale = value; version++; } }
         public Vector3 lossyScale => parent_t == null ? localScale : Vector3.Scale(parent_t.lossyScale, localScale);
 
         public Vector3 position
         {
             get => parent_t == null ? local_position : parent_t.TransformPoint(local_position);
-            set => local_position = parent_t == null ? value : parent_t.InverseTransformPoint(value);
+            set => localPosition = parent_t == null ? value : parent_t.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
             get => parent_t == null ? local_rotation : parent_t.rotation * local_rotation;
-            set => local_rotation = parent_t == null ? value : Quaternion.Inverse(parent_t.rotation) * value;
+            set => localRotation = parent_t == null ? value : Quaternion.Inverse(parent_t.rotation) * value;
         }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);

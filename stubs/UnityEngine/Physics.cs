@@ -22,15 +22,33 @@ namespace UnityEngine
 
         internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
 
+        Vector3 box_min, box_max, box_center, box_size;
+        int box_stamp = -1;
+
         // The box in the world that holds the local box as the transform places it.
         internal void WorldBox(out Vector3 min, out Vector3 max)
         {
             LocalBox(out var c, out var s);
+            int stamp = transform.Stamp;
+            if (stamp != box_stamp || !Same(c, box_center) || !Same(s, box_size))
+            {
+                Place(c, s, out box_min, out box_max);
+                box_stamp = stamp; box_center = c; box_size = s;
+            }
+            min = box_min; max = box_max;
+        }
+
+        static bool Same(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
+
+        void Place(Vector3 c, Vector3 s, out Vector3 min, out Vector3 max)
+        {
+            Vector3 pos = transform.position, scale = transform.lossyScale;
+            Quaternion rot = transform.rotation;
             min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
             max = -min;
             for (int i = 0; i < 8; i++)
             {
-                var p = transform.TransformPoint(c + new Vector3((i & 1) == 0 ? -s.x : s.x, (i & 2) == 0 ? -s.y : s.y, (i & 4) == 0 ? -s.z : s.z) / 2);
+                var p = pos + rot * Vector3.Scale(scale, c + new Vector3((i & 1) == 0 ? -s.x : s.x, (i & 2) == 0 ? -s.y : s.y, (i & 4) == 0 ? -s.z : s.z) / 2);
                 min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
                 max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
             }
@@ -97,12 +115,9 @@ namespace UnityEngine
         {
             Box(pos, out var min, out var max);
             min.y += stepOffset;
-            foreach (var c in Physics.Solids())
-                if (!Mine(c))
-                {
-                    c.WorldBox(out var cmin, out var cmax);
-                    if (Physics.Overlap(min, max, cmin, cmax)) return false;
-                }
+            int n = Physics.Boxes();
+            for (int i = 0; i < n; i++)
+                if (Physics.solid[i] && Physics.Overlap(min, max, Physics.mins[i], Physics.maxs[i]) && !Mine(Physics.colliders[i])) return false;
             return true;
         }
 
@@ -111,13 +126,13 @@ namespace UnityEngine
         {
             Box(pos, out var min, out var max);
             float top = float.NegativeInfinity;
-            foreach (var c in Physics.Solids())
-                if (!Mine(c))
-                {
-                    c.WorldBox(out var cmin, out var cmax);
-                    if (cmin.x < max.x && cmax.x > min.x && cmin.z < max.z && cmax.z > min.z && cmax.y <= feet + 0.01f)
-                        top = Math.Max(top, cmax.y);
-                }
+            int n = Physics.Boxes();
+            for (int i = 0; i < n; i++)
+            {
+                Vector3 cmin = Physics.mins[i], cmax = Physics.maxs[i];
+                if (Physics.solid[i] && cmin.x < max.x && cmax.x > min.x && cmin.z < max.z && cmax.z > min.z && cmax.y <= feet + 0.01f && !Mine(Physics.colliders[i]))
+                    top = Math.Max(top, cmax.y);
+            }
             return top;
         }
     }
@@ -153,16 +168,42 @@ namespace UnityEngine
         internal static bool Overlap(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax) =>
             amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y && amin.z < bmax.z && amax.z > bmin.z;
 
-        static IEnumerable<Collider> All()
+        internal static List<Collider> colliders;
+        static List<Component> bodies;
+        static int colliders_at = -1;
+
+        // The colliders of the active objects, each with its body, found again when the scene changes.
+        static void Gather()
         {
-            foreach (var go in Engine.objects)
-                if (go.activeInHierarchy)
-                    foreach (var c in go.components) if (c is Collider col && col.enabled) yield return col;
+            if (colliders_at == Engine.structure) return;
+            colliders = new List<Collider>();
+            bodies = new List<Component>();
+            foreach (var c in Engine.Live())
+                if (c is Collider col) { colliders.Add(col); bodies.Add(col.Body); }
+            colliders_at = Engine.structure;
         }
 
-        internal static IEnumerable<Collider> Solids()
+        internal static Vector3[] mins, maxs;
+        internal static bool[] solid;
+        static int boxes_frame = -1, boxes_at = -1;
+
+        // The world boxes of the colliders, and which are solid, found once a frame (and again
+        // after the scene changes); returns how many.
+        internal static int Boxes()
         {
-            foreach (var c in All()) if (!c.isTrigger) yield return c;
+            Gather();
+            if (boxes_frame == Time.frameCount && boxes_at == colliders_at) return colliders.Count;
+            mins = new Vector3[colliders.Count];
+            maxs = new Vector3[colliders.Count];
+            solid = new bool[colliders.Count];
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                colliders[i].WorldBox(out mins[i], out maxs[i]);
+                solid[i] = colliders[i].enabled && !colliders[i].destroyed && !colliders[i].isTrigger;
+            }
+            boxes_frame = Time.frameCount;
+            boxes_at = colliders_at;
+            return colliders.Count;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) =>
@@ -176,10 +217,12 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             if (d.magnitude == 0) return false;
             float best = maxDistance;
-            foreach (var c in Solids())
+            int n = Boxes();
+            for (int i = 0; i < n; i++)
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                c.WorldBox(out var min, out var max);
+                Collider c = colliders[i];
+                Vector3 min = mins[i], max = maxs[i];
+                if (!solid[i] || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float enter = 0, exit = float.MaxValue;
                 bool inside = true, miss = false;
                 for (int a = 0; a < 3 && !miss; a++)
@@ -203,24 +246,19 @@ namespace UnityEngine
         // where one of the two is carried by a Rigidbody or a CharacterController.
         internal static void CheckTriggers()
         {
-            var all = new List<Collider>(All());
-            var boxes = new List<(Vector3, Vector3)>();
-            var bodies = new List<Component>();
-            foreach (var c in all)
-            {
-                c.WorldBox(out var min, out var max);
-                boxes.Add((min, max));
-                bodies.Add(c.Body);
-            }
+            boxes_frame = -1;
+            int n = Boxes();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
+            for (int i = 0; i < n; i++)
             {
-                if (bodies[i] == null) continue;
-                for (int j = 0; j < all.Count; j++)
+                Collider a = colliders[i];
+                if (bodies[i] == null || !a.enabled || a.destroyed) continue;
+                for (int j = 0; j < n; j++)
                 {
-                    if (i == j || (!all[i].isTrigger && !all[j].isTrigger) || bodies[j] == bodies[i]) continue;
+                    Collider b = colliders[j];
+                    if (i == j || (!a.isTrigger && !b.isTrigger) || !b.enabled || b.destroyed || bodies[j] == bodies[i]) continue;
                     if (bodies[j] != null && j < i) continue;
-                    if (Overlap(boxes[i].Item1, boxes[i].Item2, boxes[j].Item1, boxes[j].Item2)) now.Add((all[i], all[j]));
+                    if (Overlap(mins[i], maxs[i], mins[j], maxs[j])) now.Add((a, b));
                 }
             }
             foreach (var pair in contacts)
@@ -279,8 +317,8 @@ namespace UnityEngine.AI
 
         internal static void MoveAll()
         {
-            foreach (var go in Engine.objects.ToArray())
-                if (go.activeInHierarchy && go.GetComponent<NavMeshAgent>() is NavMeshAgent a && a.enabled && a.has_path) a.Walk(Time.deltaTime);
+            foreach (var c in Engine.Live().ToArray())
+                if (c is NavMeshAgent a && a.enabled && a.has_path && !a.destroyed) a.Walk(Time.deltaTime);
         }
     }
 }
