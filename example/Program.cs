@@ -14,7 +14,7 @@ public static class Program
 
     public static void Main(string[] args)
     {
-        Start(Array.IndexOf(args, "android") >= 0, Environment.TickCount);
+        Start(Array.IndexOf(args, "android") >= 0, Environment.TickCount, Array.IndexOf(args, "gamepad") >= 0);
         Console.WriteLine("Type a command: wait S, press/hold/release B, key K, axis A V, click C.M [ARG], set NAME V, show, quit");
         string line;
         while (!Application.isQuitting && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -22,11 +22,12 @@ public static class Program
     }
 
     // The scene built and its first frame run, as Unity loads the scene.
-    public static void Start(bool on_android, int seed)
+    public static void Start(bool on_android, int seed, bool gamepad = false)
     {
         android = on_android;
         Scene.Build(android, seed);
         SimpleInput.Reset();
+        if (gamepad) Input.SetJoysticks("Gamepad");
         Engine.Step();
     }
 

@@ -350,7 +350,7 @@ public static class Scene
         mm.res_op_gui.id_text = new List<string> { "1280x720", "1366x768", "1440x900", "1600x900", "1920x1080", "1920x1200", "2560x1440", "3840x2160" };
         mm.res_op_gui.last_res = new List<int> { 720, 768, 900, 900, 1080, 1200, 1440, 2160 };
         mm.max_Frame_Rate = Go("MaxFrameRate", gt).AddComponent<MaxFrameRate>();
-        mm.max_Frame_Rate.text = Text("MaxFrameRate_text", mm.max_Frame_Rate.transform);
+        mm.max_Frame_Rate.text = Text("MaxFrameRate_text", mm.max_Frame_Rate.transform, "60");
         mm.max_Frame_Rate.id_text = new List<string> { "60", "30" };
         mm.costume_select = Go("Costume_select", mt, false);
         mm.f_costume_select = Go("Skin0_button", mm.costume_select.transform);

@@ -55,6 +55,7 @@ namespace UnityEngine
     {
         static Dictionary<string, string> values;
         static string loaded_from;
+        internal static void Reset() => values = null;
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
         static Dictionary<string, string> Values()
