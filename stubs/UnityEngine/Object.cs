@@ -8,7 +8,8 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; } = "";
+        string object_name = "";
+        public virtual string name { get => object_name; set => object_name = value; }
         internal bool destroyed;
 
         static bool Dead(Object o) => o is null || o.destroyed;
@@ -105,6 +106,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
