@@ -94,3 +94,70 @@ public class RunTests
         Assert.False(Main.flashlight.on || Main.flashlight.flash_light.gameObject.activeSelf);
     }
 }
+
+public class FightTests
+{
+    static GameObject BoxWith(int durability) =>
+        Level1.Tagged("Box").Find(b => b.GetComponent<Box>().durability == durability);
+
+    [Fact]
+    public void BombIsThrownCountsDownAndHurtsThePlayerAndBreaksBoxes()
+    {
+        Play.NewGame();
+        var strong = BoxWith(2);
+        Play.MoveTo(strong.transform.position);
+        Play.Do("press Bomb");
+        var bomb = Level1.Tagged("Bomb")[0].GetComponent<Bomb>();
+        Assert.Equal(("2", "2"), (Main.pl_g.bomb_t.text, bomb.timer_t.text));
+        Play.Do("wait 2");
+        Assert.Equal((75, 1), (Main.pd.hp, strong.GetComponent<Box>().durability));
+        Assert.Same(strong.GetComponent<Box>().broken, strong.GetComponent<Box>().mr.material);
+        Assert.False(Main.pl.canmove);
+        Play.Do("wait 2");
+        Assert.True(Main.pl.canmove);
+        int boxes = Level1.Tagged("Box").Count, score = Main.pd.score;
+        Play.Do("press Bomb", "wait 2.1");
+        Assert.Null(strong ? strong : null);
+        Assert.Equal(score + 50 * (boxes - Level1.Tagged("Box").Count), Main.pd.score);
+        Assert.NotEmpty(Level1.Tagged("Item"));
+        Play.Do("wait 7");
+        Assert.Empty(Level1.Tagged("Bomb"));
+    }
+
+    [Fact]
+    public void BombSparesAShieldKillsInOneLifeAndGrowsInBigBoom()
+    {
+        Play.NewGame();
+        Main.pl.shield = true;
+        Play.Do("press Bomb", "wait 2.1");
+        Assert.Equal(100, Main.pd.hp);
+        Main.pl.shield = false;
+        Main.OneLifeMode = true;
+        Main.BigBoomMode = true;
+        Play.Do("press Bomb");
+        Assert.Equal(new Vector3(2, 2, 2), Level1.Tagged("Bomb")[1].transform.localScale);
+        Play.Do("wait 2.1");
+        Assert.Equal(0, Main.pd.hp);
+        Assert.False(Main.pl.Sprites_obj.activeSelf);
+    }
+
+    [Fact]
+    public void BombKnocksAStrongEnemyAndKillsAWeakOneForScore()
+    {
+        Play.NewGame();
+        var enemy = Level1.FirstEnemy();
+        enemy.hp = 80;
+        Main.pl.shield = true;
+        Play.MoveTo(enemy.transform.position);
+        Play.Do("press Bomb", "wait 2.1");
+        Assert.Equal(30, enemy.hp);
+        Assert.False(enemy.nma.enabled);
+        Play.MoveTo(enemy.transform.position);
+        Play.Do("press Bomb", "wait 2.1");
+        Assert.True(enemy.dead);
+        Assert.Equal(100, Main.pd.score);
+        Play.Do("wait 4");
+        Assert.Null(enemy ? enemy : null);
+        Assert.Null(enemy.mother.Spawned);
+    }
+}
