@@ -108,10 +108,13 @@ public static class Scene
         var skins = new GameObject[3];
         var glasses = new GameObject[3];
         var sprites = new SpriteRenderer[3];
+        var walk = new AnimationClip { name = "Walk", length = 0.6f, playWhile = "Move" };
+        walk.AddEvent(new AnimationEvent { time = 0.15f, functionName = "RightLegs" });
+        walk.AddEvent(new AnimationEvent { time = 0.45f, functionName = "LeftLegs" });
         for (int i = 0; i < 3; i++)
         {
             skins[i] = Go("Skin" + i, player.transform, i == 0);
-            skins[i].AddComponent<Animator>();
+            skins[i].AddComponent<Animator>().clip = walk;
             skins[i].AddComponent<LookAtCamera>();
             sprites[i] = skins[i].AddComponent<SpriteRenderer>();
             var ps = skins[i].AddComponent<PlayerSound>();

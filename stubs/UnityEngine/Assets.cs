@@ -128,9 +128,39 @@ namespace UnityEngine
         }
     }
 
-    // Keeps the parameters that the scripts set, readable.
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    // A looping clip; it plays while the animator's bool parameter playWhile is true (what the
+    // animator controller's transitions would decide in Unity).
+    public class AnimationClip : Object
+    {
+        public float length = 1;
+        public string playWhile;
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent e) => events.Add(e);
+    }
+
+    // Keeps the parameters that the scripts set, readable; plays its clip's events.
     public class Animator : Behaviour
     {
+        public AnimationClip clip;
+        float clip_time;
+
+        // Calls the functions of the events that the clip passes this frame, on the animator's object.
+        internal void Play(float dt)
+        {
+            if (clip == null || !GetBool(clip.playWhile)) return;
+            float from = clip_time;
+            clip_time = (clip_time + dt) % clip.length;
+            foreach (var e in clip.events)
+                if (from < clip_time ? e.time > from && e.time <= clip_time : e.time > from || e.time <= clip_time)
+                    Engine.SendToObject(gameObject, e.functionName, null);
+        }
+
         Dictionary<string, float> parameters;
         public void SetBool(string name, bool value) => SetFloat(name, value ? 1 : 0);
         public void SetFloat(string name, float value) => (parameters ??= new Dictionary<string, float>())[name] = value;

@@ -79,11 +79,10 @@ public class EndTests
         Play.Do("wait 2");
         Assert.Equal("Time 1:0", Main.pl_g.Timer_t.text);
         var steps = Main.pl.Sprites_obj.GetComponent<PlayerSound>();
-        steps.RightLegs();
-        steps.LeftLegs();
+        Assert.False(steps.legs_0.isPlaying || steps.legs_1.isPlaying);
+        Play.Do("axis Mouse X 1", "wait 0.5", "axis Mouse X 0", "wait 1");
         Assert.Contains(steps.legs_0.clip, steps.steps);
         Assert.True(steps.legs_0.isPlaying && steps.legs_1.isPlaying);
-        Play.Do("axis Mouse X 1", "axis Mouse X 0", "wait 1");
         Vector3 to_camera = Main.pl.cam_obj.transform.position - Main.pl.Sprites_obj.transform.position;
         Vector3 facing = Main.pl.Sprites_obj.transform.rotation * Vector3.forward;
         Assert.True(Vector3.Dot(new Vector3(to_camera.x, 0, to_camera.z).normalized, facing) > 0.99f);
