@@ -26,7 +26,6 @@ public static class Program
     {
         android = on_android;
         Scene.Build(android, seed);
-        SimpleInput.Reset();
         if (gamepad) Input.SetJoysticks("Gamepad");
         Engine.Step();
     }
@@ -76,11 +75,7 @@ public static class Program
         else Input.SetAxis(name, value);
     }
 
-    static GameObject Find(string name)
-    {
-        foreach (var go in Engine.SceneObjects) if (go.name == name && go.activeInHierarchy) return go;
-        throw new ArgumentException(name);
-    }
+    static GameObject Find(string name) => GameObject.Find(name) ?? throw new ArgumentException(name);
 
     // What a UI button does: a public method of a scene component, with its argument.
     static string Click(string target, string arg)

@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static void Advance() { frameCount++; now += deltaTime; }
     }
 
-    public enum KeyCode { None, Escape, F1 }
+    public enum KeyCode { None, F1 }
 
     public static class Input
     {

@@ -150,8 +150,6 @@ namespace UnityEngine
         internal int Stamp => version + (parent_t == null ? 0 : parent_t.Stamp);
 
         public Transform parent { get => parent_t; set => SetParent(value); }
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.GetEnumerator();
 
         // Keeps the position and rotation in the world.

@@ -140,7 +140,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider?.transform;
     }
@@ -237,7 +236,7 @@ namespace UnityEngine
                 }
                 if (miss || inside || enter > exit || enter > best) continue;
                 best = enter;
-                hit = new RaycastHit { point = origin + d * enter, distance = enter, collider = c };
+                hit = new RaycastHit { point = origin + d * enter, collider = c };
             }
             return hit.collider != null;
         }
