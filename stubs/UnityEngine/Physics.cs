@@ -22,8 +22,8 @@ namespace UnityEngine
 
         internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
 
-        Vector3 box_min, box_max, box_center, box_size;
-        int box_stamp = -1;
+        [NonSerialized] Vector3 box_min, box_max, box_center, box_size;
+        [NonSerialized] int box_stamp = -1;
 
         // The box in the world that holds the local box as the transform places it.
         internal void WorldBox(out Vector3 min, out Vector3 max)
