@@ -20,23 +20,13 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
 
         // Takes effect at the end of the frame, with the children.
-        public static void Destroy(Object obj)
-        {
-            if (obj is GameObject go) Engine.destroyQueue.Add(go);
-            else if (obj is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; Engine.structure++; }
-        }
+        public static void Destroy(GameObject obj) => Engine.destroyQueue.Add(obj);
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Instantiate(original, (Vector3?)position, (Quaternion?)rotation, parent);
 
-        static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
-            var map = Engine.Clone(source, position, rotation, parent);
-            return (T)map[original];
-        }
+        // Of a game object, as the scripts copy them.
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Engine.Clone(original as GameObject, position, rotation, parent)[original];
 
         public static Object FindObjectOfType(Type type, bool includeInactive = false)
         {
