@@ -11,7 +11,59 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic, useGravity = true;
-        public void AddForce(Vector3 force, ForceMode mode) { }
+        Vector3 velocity;
+
+        // Impulse adds force/mass, Force adds force*dt/mass; the mass is 1.
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (!isKinematic) velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
+        }
+
+        // Moves by its velocity under gravity. Only the level's solid colliders (those that no body
+        // carries) stop it: at its sides, and below, where it lands and slows. Kinematic: no velocity.
+        void Move(float dt)
+        {
+            if (isKinematic) { velocity = Vector3.zero; return; }
+            if (useGravity) velocity.y -= 9.81f * dt;
+            Bounds(out var min, out var max);
+            Func<int, bool> carried = i => Physics.bodies[i] != null;
+            Vector3 low = new Vector3(min.x, min.y + 0.05f, min.z), high = new Vector3(max.x, Math.Max(max.y, min.y + 0.1f), max.z);
+            var step = new Vector3(velocity.x * dt, 0, 0);
+            if (Physics.Blocked(low, high, step, carried)) { velocity.x = 0; step.x = 0; }
+            if (Physics.Blocked(low + step, high + step, new Vector3(0, 0, velocity.z * dt), carried)) velocity.z = 0;
+            step.z = velocity.z * dt;
+            float ground = Physics.Ground(min + step, max + step, carried);
+            step.y = velocity.y * dt;
+            if (min.y + step.y <= ground)
+            {
+                step.y = ground - min.y;
+                velocity.y = 0;
+                float speed = new Vector3(velocity.x, 0, velocity.z).magnitude, slowed = Math.Max(0, speed - 9.81f * dt);
+                if (speed > 0) { velocity.x *= slowed / speed; velocity.z *= slowed / speed; }
+            }
+            transform.position += step;
+        }
+
+        // The box of its own solid colliders, or its position if it has none.
+        void Bounds(out Vector3 min, out Vector3 max)
+        {
+            min = max = transform.position;
+            bool any = false;
+            int n = Physics.Boxes();
+            for (int i = 0; i < n; i++)
+                if (Physics.solid[i] && Physics.bodies[i] == this)
+                {
+                    Vector3 a = Physics.mins[i], b = Physics.maxs[i];
+                    if (any) { a = new Vector3(Math.Min(a.x, min.x), Math.Min(a.y, min.y), Math.Min(a.z, min.z)); b = new Vector3(Math.Max(b.x, max.x), Math.Max(b.y, max.y), Math.Max(b.z, max.z)); }
+                    min = a; max = b; any = true;
+                }
+        }
+
+        internal static void MoveAll()
+        {
+            foreach (var c in Engine.Live().ToArray())
+                if (c is Rigidbody b && !b.destroyed) b.Move(Time.deltaTime);
+        }
     }
 
     public abstract class Collider : Component
@@ -87,17 +139,20 @@ namespace UnityEngine
         public float stepOffset = 0.3f;
         public bool isGrounded { get; private set; }
 
-        // Moves by the motion, but not sideways into a solid collider above the feet, and not
-        // down through a solid collider under the feet.
+        // Moves by the motion, but not sideways into a solid collider above the feet that it does
+        // not already stand in, and not down through a solid collider under the feet.
         public void Move(Vector3 motion)
         {
             if (!enabled) return;
             Vector3 pos = transform.position;
+            Box(pos, out var min, out var max);
+            min.y += stepOffset;
             var side = new Vector3(motion.x, 0, motion.z);
-            if (Free(pos + side)) pos += side;
-            else if (Free(pos + new Vector3(motion.x, 0, 0))) pos.x += motion.x;
-            else if (Free(pos + new Vector3(0, 0, motion.z))) pos.z += motion.z;
-            float feet = pos.y + center.y - height / 2, ground = Ground(pos, feet);
+            if (!Blocked(min, max, side)) pos += side;
+            else if (!Blocked(min, max, new Vector3(motion.x, 0, 0))) pos.x += motion.x;
+            else if (!Blocked(min, max, new Vector3(0, 0, motion.z))) pos.z += motion.z;
+            Box(pos, out min, out max);
+            float feet = min.y, ground = Physics.Ground(min, max, i => Mine(Physics.colliders[i]));
             pos.y = Math.Max(feet + motion.y, ground) - center.y + height / 2;
             transform.position = pos;
             isGrounded = Math.Abs(Math.Max(feet + motion.y, ground) - ground) < 0.01f;
@@ -111,30 +166,7 @@ namespace UnityEngine
 
         bool Mine(Collider c) => c == this || c.transform == transform || c.transform.parent == transform;
 
-        bool Free(Vector3 pos)
-        {
-            Box(pos, out var min, out var max);
-            min.y += stepOffset;
-            int n = Physics.Boxes();
-            for (int i = 0; i < n; i++)
-                if (Physics.solid[i] && Physics.Overlap(min, max, Physics.mins[i], Physics.maxs[i]) && !Mine(Physics.colliders[i])) return false;
-            return true;
-        }
-
-        // The top of the highest solid collider under the feet, or minus infinity.
-        float Ground(Vector3 pos, float feet)
-        {
-            Box(pos, out var min, out var max);
-            float top = float.NegativeInfinity;
-            int n = Physics.Boxes();
-            for (int i = 0; i < n; i++)
-            {
-                Vector3 cmin = Physics.mins[i], cmax = Physics.maxs[i];
-                if (Physics.solid[i] && cmin.x < max.x && cmax.x > min.x && cmin.z < max.z && cmax.z > min.z && cmax.y <= feet + 0.01f && !Mine(Physics.colliders[i]))
-                    top = Math.Max(top, cmax.y);
-            }
-            return top;
-        }
+        bool Blocked(Vector3 min, Vector3 max, Vector3 step) => Physics.Blocked(min, max, step, i => Mine(Physics.colliders[i]));
     }
 
     public struct RaycastHit
@@ -168,7 +200,7 @@ namespace UnityEngine
             amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y && amin.z < bmax.z && amax.z > bmin.z;
 
         internal static List<Collider> colliders;
-        static List<Component> bodies;
+        internal static List<Component> bodies;
         static int colliders_at = -1;
 
         // The colliders of the active objects, each with its body, found again when the scene changes.
@@ -203,6 +235,28 @@ namespace UnityEngine
             boxes_frame = Time.frameCount;
             boxes_at = colliders_at;
             return colliders.Count;
+        }
+
+        // Whether the box, moved by the step, runs into a solid collider that it did not already
+        // overlap, leaving out those that skip names.
+        internal static bool Blocked(Vector3 min, Vector3 max, Vector3 step, Func<int, bool> skip)
+        {
+            int n = Boxes();
+            for (int i = 0; i < n; i++)
+                if (solid[i] && Overlap(min + step, max + step, mins[i], maxs[i]) && !Overlap(min, max, mins[i], maxs[i]) && !skip(i)) return true;
+            return false;
+        }
+
+        // The top of the highest solid collider under the box that lies at or below its bottom,
+        // leaving out those that skip names, or minus infinity.
+        internal static float Ground(Vector3 min, Vector3 max, Func<int, bool> skip)
+        {
+            float top = float.NegativeInfinity;
+            int n = Boxes();
+            for (int i = 0; i < n; i++)
+                if (solid[i] && mins[i].x < max.x && maxs[i].x > min.x && mins[i].z < max.z && maxs[i].z > min.z && maxs[i].y <= min.y + 0.01f && !skip(i))
+                    top = Math.Max(top, maxs[i].y);
+            return top;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) =>

@@ -35,12 +35,16 @@ public class EndTests
     [Fact]
     public void DeathWithASpareLifeTeleportsToALightElseBackToTheMenu()
     {
-        Play.NewGame();
+        Play.NewGame(seed: 3);
+        string clock = Main.pl_g.Timer_t.text;
         Play.MoveTo(Main.pl.transform.position + new Vector3(0, -5, 0));
         Play.Do("wait 7");
         Assert.Equal((0, 100), (Main.pd.count_live, Main.pd.hp));
-        Assert.Contains(Main.level.light_pos, l => Vector3.Distance(l.parent.position + Vector3.up, Main.pl.transform.position) < 0.01f);
+        Vector3 at = Main.pl.transform.position;
+        Assert.Contains(Main.level.light_pos, l => Vector3.Distance(l.parent.position + Vector3.up, at) < 0.01f);
         Assert.True(Main.pl.canmove);
+        Play.Do("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
+        Assert.True(Vector3.Distance(at, Main.pl.transform.position) > 1);
         Play.MoveTo(Main.pl.transform.position + new Vector3(0, -5, 0));
         Assert.False(Main.pl.Sprites_obj.activeSelf);
         Assert.Single(Main.All_decals);
@@ -48,6 +52,8 @@ public class EndTests
         Assert.True(Main.main_menu.Main_menu.activeInHierarchy);
         Assert.False(Main.pl_g.gameObject.activeSelf);
         Assert.Empty(Main.level.spawns);
+        Play.Do("click MainMenu.StartNewGame 0.02", "wait 9");
+        Assert.Equal(clock, Main.pl_g.Timer_t.text);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class WorldTests
     [Fact]
     public void EnemiesSpawnWanderSeeChaseAndAttack()
     {
-        Play.NewGame();
+        Play.NewGame(seed: 5);
         var enemy = Level1.FirstEnemy();
         Assert.Contains(enemy.target, Main.level.light_pos);
         Assert.Single(Main.pl_g.map.enemy_way);
@@ -63,13 +63,15 @@ public class WorldTests
         Play.Do("wait 1");
         Assert.InRange(Vector3.Distance(at, enemy.transform.position), 1, 3);
         enemy.suicide = false;
-        Play.MoveTo(enemy.transform.position + new Vector3(0, 0, 0.5f));
+        Play.MoveTo(enemy.transform.position + enemy.Enemy_field.transform.rotation * new Vector3(0, 0, 0.9f));
         Assert.Same(Main.pl.transform, enemy.target);
         Assert.Contains(enemy, Main.mc.en_fears);
         Assert.Equal(80, Main.pd.hp);
         Assert.False(Main.pl.canmove || enemy.can_attack);
-        Play.MoveTo(Main.pl.start_pos);
-        Play.Do("wait 2");
+        Play.Do("wait 1.5");
+        Assert.True(Vector3.Distance(Main.pl.transform.position, enemy.transform.position) > 2);
+        Play.Do("axis Horizontal 1", "wait 2", "axis Horizontal 0");
+        Assert.Equal(80, Main.pd.hp);
         Assert.True(Main.pl.canmove && enemy.can_attack);
     }
 

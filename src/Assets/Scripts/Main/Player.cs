@@ -931,6 +931,7 @@ public class Player : MonoBehaviour
                 Main.pl_g.gameObject.SetActive(false);
                 Sprites_obj.SetActive(true);        
 
+                Main.level.timer = false;
                 Main.level.DestroyLevel();
                 Main.main_menu.ReturnInMainMenu();
                 Main.music_c.SetMainClip();
