@@ -357,6 +357,9 @@ namespace UnityEngine.AI
             return true;
         }
 
+        // Where Unity puts an agent that is on: baseOffset over the mesh's plane.
+        internal void Stand() => transform.position = new Vector3(transform.position.x, baseOffset, transform.position.z);
+
         // Straight toward the destination at its speed, on the navigation mesh's plane at height 0.
         void Walk(float dt)
         {

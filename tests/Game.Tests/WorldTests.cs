@@ -92,15 +92,23 @@ public class WorldTests
     [Fact]
     public void FreezeStopsEveryEnemyUntilItEnds()
     {
-        Play.NewGame();
+        Play.NewGame(seed: 5);
         var enemy = Level1.FirstEnemy();
+        Play.Do("wait 5");
         Level1.Drop(14);
         Assert.False(enemy.nma.enabled);
         Assert.Same(enemy.spr_data.ice_mat, enemy.spr_data.sprite_renders[0].material);
-        Play.Do("wait 10");
+        Play.Do("wait 25");
         Assert.False(enemy.nma.enabled);
-        Play.Do("wait 21");
+        // The second spawner's enemy, made during the freeze, stands frozen on its cell's floor.
+        var late = Main.level.spawns[1].Spawned.GetComponent<Enemy>();
+        Assert.Equal(1, late.transform.position.y, 2);
+        Assert.False(late.nma.enabled);
+        Assert.Same(late.spr_data.ice_mat, late.spr_data.sprite_renders[0].material);
+        Play.Do("wait 10");
         Assert.Same(enemy.spr_data.normal_mat, enemy.spr_data.sprite_renders[0].material);
+        Assert.True(late.nma.enabled);
+        Assert.False(late.dead);
     }
 
     [Fact]
