@@ -368,7 +368,8 @@ namespace UnityEngine.AI
             remainingDistance = to.magnitude;
             velocity = remainingDistance > stoppingDistance ? to.normalized * speed : Vector3.zero;
             float step = Math.Min(speed * dt, remainingDistance);
-            transform.position = new Vector3(pos.x, baseOffset, pos.z) + to.normalized * step;
+            Stand();
+            transform.position += to.normalized * step;
         }
 
         internal static void MoveAll()
