@@ -4,9 +4,9 @@ using Xunit;
 
 public class LevelTests
 {
-    static Level.leveldata Generate(float difficult, int earlier_levels)
+    static Level.leveldata Generate(float difficult, int earlier_levels, bool start = true)
     {
-        Play.Start();
+        if (start) Play.Start();
         Main.difficult = difficult;
         Main.level.leveldatas = new System.Collections.Generic.List<Level.leveldata>();
         for (int i = 0; i <= earlier_levels; i++) Main.level.GenerateLevelData();
@@ -37,5 +37,24 @@ public class LevelTests
         Assert.Equal(60 - (int)((0.4f + difficult * 5f) * index), Count(ld.object_block, 3));
         Assert.Equal(16, Count(ld.object_block, 4));
         Assert.Equal(1 + (int)((0.2f + difficult * 5f) * index), Count(ld.main_block, 2) + Count(ld.object_block, 5));
+    }
+
+    [Fact]
+    public void EveryRoomIsJoinedToTheOthersAlsoWhenItLiesLeftOfTheLastOnTheSameRow()
+    {
+        Play.Start();
+        Random.InitState(59);
+        var ld = Generate(0, 0, false);
+        var seen = new bool[Main.level.size, Main.level.size];
+        var open = new System.Collections.Generic.Stack<(int x, int y)>();
+        open.Push((ld.room_data[0].x, ld.room_data[0].y));
+        while (open.Count > 0)
+        {
+            var (x, y) = open.Pop();
+            if (ld.main_block[x, y] == 0 || seen[x, y]) continue;
+            seen[x, y] = true;
+            open.Push((x + 1, y)); open.Push((x - 1, y)); open.Push((x, y + 1)); open.Push((x, y - 1));
+        }
+        Assert.All(ld.room_data, r => Assert.True(seen[r.x, r.y]));
     }
 }

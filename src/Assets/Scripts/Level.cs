@@ -601,7 +601,7 @@ public class Level : MonoBehaviour
                                 data.main_block[x, data.room_data[i].y] = 1;
                             }
                         }
-                        if (data.room_data[i].x < data.room_data[i - 1].x && data.room_data[i].y > data.room_data[i - 1].y)
+                        if (data.room_data[i].x < data.room_data[i - 1].x && data.room_data[i].y == data.room_data[i - 1].y)
                         {
                             for (int x = data.room_data[i].x; x < data.room_data[i - 1].x; x++)
                             {
