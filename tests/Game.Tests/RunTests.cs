@@ -48,8 +48,8 @@ public class RunTests
     {
         Play.NewGame();
         Vector3 start = Main.pl.transform.position;
-        Play.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0");
-        Assert.InRange(Vector3.Distance(start, Main.pl.transform.position), 1.5f, 2.5f);
+        Play.Do("axis Vertical 1", "axis Horizontal 1", "wait 0.5", "axis Vertical 0", "axis Horizontal 0");
+        Assert.InRange(Vector3.Distance(start, Main.pl.transform.position), 0.9f, 1.2f);
         Play.Do("axis Mouse X 1", "axis Mouse X 0");
         Assert.Equal(3f, Main.pl.RotX);
         Play.Do("hold Run", "wait 1");

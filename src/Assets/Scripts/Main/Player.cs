@@ -138,7 +138,7 @@ public class Player : MonoBehaviour
 
                 dir = new Vector3(x, 0, y);
             }   
-            Vector3.Normalize(dir);
+            dir = Vector3.Normalize(dir);
             
             move.x = dir.x * speed;
             move.z = dir.z * speed;
@@ -154,7 +154,7 @@ public class Player : MonoBehaviour
 
             move = transform.TransformDirection(move);
 
-            cc.Move(move * speed * Time.deltaTime); 
+            cc.Move(move * Time.deltaTime); 
 
             Quaternion angles = Quaternion.Euler(0, RotX, 0);
             transform.localRotation = angles;
@@ -551,6 +551,7 @@ public class Player : MonoBehaviour
                         {
                             speed = speed + 0.05f;
                             run_speed += 0.05f;
+                            old_speed += 0.05f;
                         }
                         pl_g.UpdateStaminatext();
                         break;
@@ -966,7 +967,7 @@ public class Player : MonoBehaviour
                 Main.mc.ChangeCount(2f);
                 break;
         }
-        if(trigger_obj != null)
+        if(trigger_obj != null && other.gameObject == trigger_obj)
         {
             pl_g.OffAdvice();
             trigger_obj = null;
