@@ -50,7 +50,7 @@ public static class Program
                 default: return "unknown command: " + w[0] + "\n";
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is TargetInvocationException)
         {
             return "cannot do that: " + line + "\n";
         }

@@ -61,13 +61,14 @@ public class MindController : MonoBehaviour
             transform.localPosition = start_pos;
             float c_cs = Random.Range(-.3f, .3f);
             float m_cs = Random.Range(-.3f, .3f);
-            transform.localPosition = Vector3.Slerp(transform.localPosition, new Vector3(transform.localPosition.x+ c_cs, transform.localPosition.y+ m_cs, transform.localPosition.z), t/(Main.pd.mind * 10f));
+            transform.localPosition = Vector3.Slerp(transform.localPosition, new Vector3(transform.localPosition.x+ c_cs, transform.localPosition.y+ m_cs, transform.localPosition.z), (Time.time - t)/(Main.pd.mind * 10f));
             if (shake_camera==false)
             {
                 yield break;
             }
             yield return new WaitForSeconds(.01f);
         }
+        transform.localPosition = start_pos;
     }
 
     public void ChangeCount(float c)

@@ -72,6 +72,7 @@ public class Bomb : MonoBehaviour
         timer_t.text = $"{t}";
         while (t > 0)
         {
+            yield return new WaitForSeconds(1);
             t--;
             timer_t.text = $"{t}";
             if(t == 0)
@@ -160,7 +161,6 @@ public class Bomb : MonoBehaviour
                 StartCoroutine(DestroyBomb());
                 yield break;
             }
-            yield return new WaitForSeconds(1);
         }
 
     }
@@ -170,6 +170,7 @@ public class Bomb : MonoBehaviour
         {
             if(i == 7)
             {
+                Destroy(mf_circle.sharedMesh);
                 Destroy(this.gameObject);
                 yield break;
             }

@@ -167,6 +167,7 @@ public class Enemy : MonoBehaviour
             new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1)
         };
 
+        Destroy(mf.sharedMesh);
         mf.mesh = mesh;
     }
     public void SetRandom()
@@ -212,7 +213,7 @@ public class Enemy : MonoBehaviour
         if (pos != null)
         {
             dir_knockout = this.transform.position - pos.position;
-            dir_knockout = new Vector3(-dir.x, 1, -dir.z);
+            dir_knockout = new Vector3(dir_knockout.x, 1, dir_knockout.z);
             rgb.AddForce(dir_knockout * 5, ForceMode.Impulse);
         }
         if (!knockout)
@@ -295,7 +296,7 @@ public class Enemy : MonoBehaviour
         anim.SetBool("Move", false);
         for(int i = 0; i < 3; i++)
         {
-            if (knockout)
+            if (knockout || dead)
             {
                 yield break;
             }

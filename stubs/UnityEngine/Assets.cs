@@ -17,7 +17,7 @@ namespace UnityEngine
         public Vector2[] uv;
     }
 
-    public class MeshFilter : Component { public Mesh mesh; }
+    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh => mesh; }
     public class MeshRenderer : Component { public Material material; }
 
     public class SpriteRenderer : Component

@@ -19,8 +19,12 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : o is null && Dead(this);
         public override int GetHashCode() => base.GetHashCode();
 
-        // Takes effect at the end of the frame, with the children.
-        public static void Destroy(GameObject obj) => Engine.destroyQueue.Add(obj);
+        // A game object at the end of the frame, with the children; a mesh at once.
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject go) Engine.destroyQueue.Add(go);
+            else if (obj is not null) obj.destroyed = true;
+        }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
 

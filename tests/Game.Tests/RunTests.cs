@@ -108,15 +108,15 @@ public class FightTests
         Play.MoveTo(strong.transform.position);
         Play.Do("press Bomb");
         var bomb = Level1.Tagged("Bomb")[0].GetComponent<Bomb>();
-        Assert.Equal(("2", "2"), (Main.pl_g.bomb_t.text, bomb.timer_t.text));
-        Play.Do("wait 2");
+        Assert.Equal(("2", "3"), (Main.pl_g.bomb_t.text, bomb.timer_t.text));
+        Play.Do("wait 3");
         Assert.Equal((75, 1), (Main.pd.hp, strong.GetComponent<Box>().durability));
         Assert.Same(strong.GetComponent<Box>().broken, strong.GetComponent<Box>().mr.material);
         Assert.False(Main.pl.canmove);
         Play.Do("wait 2");
         Assert.True(Main.pl.canmove);
         int boxes = Level1.Tagged("Box").Count, score = Main.pd.score;
-        Play.Do("press Bomb", "wait 2.1");
+        Play.Do("press Bomb", "wait 3.1");
         Assert.Null(strong ? strong : null);
         Assert.Equal(score + 50 * (boxes - Level1.Tagged("Box").Count), Main.pd.score);
         Assert.NotEmpty(Level1.Tagged("Item"));
@@ -129,14 +129,14 @@ public class FightTests
     {
         Play.NewGame();
         Main.pl.shield = true;
-        Play.Do("press Bomb", "wait 2.1");
+        Play.Do("press Bomb", "wait 3.1");
         Assert.Equal(100, Main.pd.hp);
         Main.pl.shield = false;
         Main.OneLifeMode = true;
         Main.BigBoomMode = true;
         Play.Do("press Bomb");
         Assert.Equal(new Vector3(2, 2, 2), Level1.Tagged("Bomb")[1].transform.localScale);
-        Play.Do("wait 2.1");
+        Play.Do("wait 3.1");
         Assert.Equal(0, Main.pd.hp);
         Assert.False(Main.pl.Sprites_obj.activeSelf);
     }
@@ -149,11 +149,11 @@ public class FightTests
         enemy.hp = 80;
         Main.pl.shield = true;
         Play.MoveTo(enemy.transform.position);
-        Play.Do("press Bomb", "wait 2.1");
+        Play.Do("press Bomb", "wait 3.1");
         Assert.Equal(30, enemy.hp);
         Assert.False(enemy.nma.enabled);
         Play.MoveTo(enemy.transform.position);
-        Play.Do("press Bomb", "wait 2.1");
+        Play.Do("press Bomb", "wait 3.1");
         Assert.True(enemy.dead);
         Assert.Equal(100, Main.pd.score);
         Play.Do("wait 4");

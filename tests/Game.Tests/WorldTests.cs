@@ -62,6 +62,9 @@ public class WorldTests
         Vector3 at = enemy.transform.position;
         Play.Do("wait 1");
         Assert.InRange(Vector3.Distance(at, enemy.transform.position), 1, 3);
+        Mesh field = enemy.mf.sharedMesh;
+        Engine.Step();
+        Assert.False(field); // each frame's view mesh replaces the last one
         enemy.suicide = false;
         Play.MoveTo(enemy.transform.position + enemy.Enemy_field.transform.rotation * new Vector3(0, 0, 0.9f));
         Assert.Same(Main.pl.transform, enemy.target);
@@ -84,7 +87,7 @@ public class WorldTests
         Play.MoveTo(enemy.transform.position);
         Assert.True(enemy.anim.GetBool("Boom"));
         Assert.Single(Level1.Tagged("Bomb"));
-        Play.Do("wait 2.1");
+        Play.Do("wait 3.1");
         Assert.True(enemy.dead);
         Assert.Equal(75, Main.pd.hp);
     }
@@ -166,7 +169,9 @@ public class WorldTests
         Assert.Equal(Color.white, back.GetPixel((int)p.x / 5 + 1, (int)p.z / 5));
         Assert.False(map.CheakCompleteMap());
         Vector3 stairs = Level1.Find(obj: 1);
+        Sprite shown = map.img_b.sprite;
         Play.MoveTo(stairs + new Vector3(5, 0, 0));
+        Assert.Same(shown, map.img_b.sprite); // one sprite a level, not one a frame
         Assert.Equal(Color.blue, map.img_b.sprite.texture.GetPixel((int)stairs.x / 5, (int)stairs.z / 5));
         var enemy = Level1.FirstEnemy();
         Level1.Drop(15);

@@ -41,8 +41,8 @@ public class Spawner : MonoBehaviour
                         new_enemy.spr_data.SwitchMaterial(new_enemy.spr_data.ice_mat);
                     }
                     Main.pl_g.map.CreateEnemyWay(new_spawn);
-                    anim.SetBool("tp",false);
                 }
+                anim.SetBool("tp",false);
                 
                 yield break;
             }

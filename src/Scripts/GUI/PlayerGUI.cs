@@ -171,7 +171,7 @@ public class PlayerGUI : MonoBehaviour
         energy_t.value = (int)flashlight.energy;
         battery_t.text = flashlight.battery.ToString();
         mind_t.value = (int)pd.mind;
-        mind_t.value = pd.max_mind;
+        mind_t.maxValue = pd.max_mind;
         energy_t.maxValue = flashlight.max_energy;
         stamina_t.maxValue = pd.max_stamina;
         hp_t.maxValue = pd.max_hp;

@@ -47,6 +47,8 @@ public class Map : MonoBehaviour
         text0.Apply();
         text.filterMode = FilterMode.Point;
         text0.filterMode = FilterMode.Point;
+        spr0 = Sprite.Create(text, new Rect(0, 0, text.width, text.height), Vector3.zero, 1f);
+        spr1 = Sprite.Create(text0, new Rect(0, 0, text0.width, text0.height), Vector3.zero, 1f);
         st_map = true;
     }
 
@@ -264,8 +266,6 @@ public class Map : MonoBehaviour
             text0.SetPixel(last_x, last_y, new Color(0, 0, 0, 0));
             text0.SetPixel(x, y, Color.green);
             text0.Apply();
-            spr0 = Sprite.Create(text, new Rect(0, 0, text.width, text.height), Vector3.zero, 1f);
-            spr1 = Sprite.Create(text0, new Rect(0, 0, text0.width, text0.height), Vector3.zero, 1f);
             img_b.sprite = spr0;
             img_f.sprite = spr1;
             last_x = x;
