@@ -4,9 +4,9 @@ using Xunit;
 
 public class LevelTests
 {
-    static Level.leveldata Generate(float difficult, int earlier_levels, bool start = true)
+    static Level.leveldata Generate(float difficult, int earlier_levels, int seed = 1)
     {
-        if (start) Play.Start();
+        Play.Start(seed: seed);
         Main.difficult = difficult;
         Main.level.leveldatas = new System.Collections.Generic.List<Level.leveldata>();
         for (int i = 0; i <= earlier_levels; i++) Main.level.GenerateLevelData();
@@ -42,9 +42,7 @@ public class LevelTests
     [Fact]
     public void EveryRoomIsJoinedToTheOthersAlsoWhenItLiesLeftOfTheLastOnTheSameRow()
     {
-        Play.Start();
-        Random.InitState(59);
-        var ld = Generate(0, 0, false);
+        var ld = Generate(0, 0, seed: 59);
         var seen = new bool[Main.level.size, Main.level.size];
         var open = new System.Collections.Generic.Stack<(int x, int y)>();
         open.Push((ld.room_data[0].x, ld.room_data[0].y));
