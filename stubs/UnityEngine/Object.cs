@@ -19,7 +19,7 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : o is null && Dead(this);
         public override int GetHashCode() => base.GetHashCode();
 
-        // A game object at the end of the frame, with the children; a mesh at once.
+        // A game object at the end of the frame, with the children; anything else at once.
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go) Engine.destroyQueue.Add(go);
