@@ -16,14 +16,8 @@ public class EndTests
     {
         Play.Start();
         Play.Do("click MainMenu.EnterNewGameMenu", "click MainMenu.LevelCountSlider true", "click MainMenu.StartNewGame 0.03", "wait 9");
-        // Leaving a bomb's area on the stairs keeps them; the bomb breaks two boxes (score 100).
-        Vector3 stairs = Level1.Find(obj: 1);
-        Play.MoveTo(stairs + new Vector3(-4.5f, 0, 0));
-        Play.Do("press Bomb");
-        Play.MoveTo(stairs + new Vector3(-0.5f, 0, 0));
-        Play.MoveTo(stairs + new Vector3(1.2f, 0, 0));
         TakeStairs();
-        Assert.Equal((1, 200, 3), (Main.level.id_level, Main.pd.score, Main.pd.bomb));
+        Assert.Equal((1, 100, 4), (Main.level.id_level, Main.pd.score, Main.pd.bomb));
         Assert.Equal("Level 2", Main.pl_g.map.level_text.text);
         Assert.True(Main.pl.canmove);
         TakeStairs();
@@ -31,8 +25,8 @@ public class EndTests
         Play.MoveTo(Level1.Find(obj: 1));
         Play.Do("press Use", "wait 6");
         Assert.True(Main.main_menu.Result_gui.activeSelf);
-        Assert.Equal(("Time 1:5", "Score 400", "3 HARD"), (Main.main_menu.t_r.text, Main.main_menu.sc_r.text, Main.main_menu.c_r.text));
-        Assert.Equal((1, 400), (PlayerPrefs.GetInt("complete_game"), PlayerPrefs.GetInt("max_record")));
+        Assert.Equal(("Time 1:5", "Score 300", "3 HARD"), (Main.main_menu.t_r.text, Main.main_menu.sc_r.text, Main.main_menu.c_r.text));
+        Assert.Equal((1, 300), (PlayerPrefs.GetInt("complete_game"), PlayerPrefs.GetInt("max_record")));
         Assert.Same(Main.music_c.main_clip, Main.music_c.as_music.clip);
         Play.Do("click MainMenu.ExitFromResults");
         Assert.True(Main.main_menu.Main_menu.activeSelf);

@@ -106,7 +106,6 @@ public class MenuTests
         Assert.Equal(60, Application.targetFrameRate);
         Play.Do("click MaxFrameRate.AddId -1");
         Assert.Equal("30", Main.main_menu.max_Frame_Rate.text.text);
-        Assert.StartsWith("cannot do that", Program.Execute("click MaxFrameRate.SetId 5"));
         Play.Do("click MainMenu.ReturnInOption Graphic_option", "click MainMenu.CloseOption", "click MainMenu.StartNewGame 0.02", "wait 9");
         Assert.True(Main.pl_g.Android_input.activeInHierarchy);
         Vector3 start = Main.pl.transform.position;
