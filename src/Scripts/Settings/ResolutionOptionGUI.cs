@@ -16,11 +16,11 @@ public class ResolutionOptionGUI : MonoBehaviour
         int Wid = Main.YourWidhtStartScreen;
 
         max_you_id = 0;
-        for (int xitstk = 0; xitstk < 7; ++xitstk)
+        for (int i = 0; i < 7; ++i)
         {
-            if (Hei >= last_res[7 - xitstk])
+            if (Hei >= last_res[7 - i])
             {
-                max_you_id = 7 - xitstk;
+                max_you_id = 7 - i;
 
                 break;
             }
@@ -37,11 +37,11 @@ public class ResolutionOptionGUI : MonoBehaviour
     public int YourResolution(int res,int second)
     {
         int your_res = 0;
-        for (int xitstk = 0; xitstk < 7; ++xitstk)
+        for (int i = 0; i < 7; ++i)
         {
-            if (res >= last_res[7 - xitstk])
+            if (res >= last_res[7 - i])
             {
-                your_res = 7 - xitstk;
+                your_res = 7 - i;
                 break;
             }
         }
