@@ -59,9 +59,9 @@ public class MindController : MonoBehaviour
         while (shake_camera)
         {
             transform.localPosition = start_pos;
-            float c_cs = Random.Range(-.3f, .3f);
-            float m_cs = Random.Range(-.3f, .3f);
-            transform.localPosition = Vector3.Slerp(transform.localPosition, new Vector3(transform.localPosition.x+ c_cs, transform.localPosition.y+ m_cs, transform.localPosition.z), (Time.time - t)/(Main.pd.mind * 10f));
+            float shake_x = Random.Range(-.3f, .3f);
+            float shake_y = Random.Range(-.3f, .3f);
+            transform.localPosition = Vector3.Slerp(transform.localPosition, new Vector3(transform.localPosition.x+ shake_x, transform.localPosition.y+ shake_y, transform.localPosition.z), (Time.time - t)/(Main.pd.mind * 10f));
             if (shake_camera==false)
             {
                 yield break;

@@ -641,7 +641,7 @@ public class Level : MonoBehaviour
     bool CheakWay(int s_x, int s_y, int e_x, int e_y, leveldata ld)
     {
         bool t = true;
-        bool backt = false;
+        bool found = false;
 
         int[,] stepm = new int[size, size];
 
@@ -687,18 +687,18 @@ public class Level : MonoBehaviour
 
             if (stepm[s_x, s_y] != -1)
             {
-                backt = true;
+                found = true;
                 t = false;
             }
 
             if (step > (size * size))
             {
-                backt = false;
+                found = false;
                 t = false;
             }
         }
 
-        return backt;
+        return found;
     }
 
     //! Находит случайную позицию в переделах квадрата координат
@@ -859,32 +859,32 @@ public class Level : MonoBehaviour
                             light_id = 2;
                         }
 
-                        float puz_x = 0, puz_y = 0, puz_r = 0;
+                        float offset_x = 0, offset_y = 0, offset_r = 0;
 
                         if (ld.main_block[x + 1, y] == 0)
                         {
-                            puz_x = 5;
-                            puz_y = 2.5f;
-                            puz_r = 0;
+                            offset_x = 5;
+                            offset_y = 2.5f;
+                            offset_r = 0;
                         }
                         if (ld.main_block[x - 1, y] == 0)
                         {
-                            puz_y = 2.5f;
-                            puz_r = 180;
+                            offset_y = 2.5f;
+                            offset_r = 180;
                         }
 
                         if (ld.main_block[x, y - 1] == 0)
                         {
-                            puz_x = 2.5f;
-                            puz_r = 90;
+                            offset_x = 2.5f;
+                            offset_r = 90;
                         }
                         if (ld.main_block[x, y + 1] == 0)
                         {
 
-                            puz_x = 2.5f; puz_y = 5; puz_r = -90;
+                            offset_x = 2.5f; offset_y = 5; offset_r = -90;
                         }
 
-                        obj = Instantiate(Prefabs_Objects[light_id], new Vector3(pos.x + puz_x, 3.8f, pos.z + puz_y + (5 * y)), Quaternion.Euler(0, puz_r, 0));
+                        obj = Instantiate(Prefabs_Objects[light_id], new Vector3(pos.x + offset_x, 3.8f, pos.z + offset_y + (5 * y)), Quaternion.Euler(0, offset_r, 0));
                         light_pos.Add(obj.transform);
 
                         break;

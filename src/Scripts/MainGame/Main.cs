@@ -88,12 +88,12 @@ public class Main : MonoBehaviour
             if (PlayerPrefs.HasKey("fullscreen"))
             {
                 fullscreen = PlayerPrefs.GetInt("fullscreen");
-                bool kick = true;
+                bool tf = true;
                 if (fullscreen == 0)
                 {
-                    kick = false;
+                    tf = false;
                 }
-                Screen.SetResolution(Screen.width, Screen.height, kick);
+                Screen.SetResolution(Screen.width, Screen.height, tf);
             }
             else
             {
