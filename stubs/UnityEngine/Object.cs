@@ -49,7 +49,6 @@ namespace UnityEngine
         internal bool active = true, prefab;
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name = "New Game Object")
         {

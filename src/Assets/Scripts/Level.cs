@@ -983,7 +983,7 @@ public class Level : MonoBehaviour
                     {
                         wall = Instantiate(Prefabs_level[plane_id],
                             new Vector3(Planes[x, y].transform.position.x + 2.5f, Planes[x, y].transform.position.y, Planes[x, y].transform.position.z + 5)
-                            , Quaternion.Euler(0, 90, 0), Planes[x, y].transform.transform);
+                            , Quaternion.Euler(0, 90, 0), Planes[x, y].transform);
 
 
                         if (UnityEngine.Random.Range(0, 6) == 5)
@@ -998,7 +998,7 @@ public class Level : MonoBehaviour
                     if ((y - 1) >= 0 && Planes[x, y - 1] == null)
                     {
                         wall = Instantiate(Prefabs_level[plane_id], new Vector3(Planes[x, y].transform.position.x + 2.5f, Planes[x, y].transform.position.y, Planes[x, y].transform.position.z)
-                            , Quaternion.Euler(0, 90, 0), Planes[x, y].transform.transform);
+                            , Quaternion.Euler(0, 90, 0), Planes[x, y].transform);
 
 
                         if (UnityEngine.Random.Range(0, 6) == 5)
@@ -1013,7 +1013,7 @@ public class Level : MonoBehaviour
                     if ((x + 1) < size && Planes[x + 1, y] == null)
                     {
                         wall = Instantiate(Prefabs_level[plane_id], new Vector3(Planes[x, y].transform.position.x + 5, Planes[x, y].transform.position.y, Planes[x, y].transform.position.z + 2.5f)
-                            , Quaternion.Euler(0, 0, 0), Planes[x, y].transform.transform);
+                            , Quaternion.Euler(0, 0, 0), Planes[x, y].transform);
 
                         if (UnityEngine.Random.Range(0, 6) == 5)
                         {
@@ -1027,7 +1027,7 @@ public class Level : MonoBehaviour
                     if ((x - 1) >= 0 && Planes[x - 1, y] == null)
                     {
                         wall = Instantiate(Prefabs_level[plane_id], new Vector3(Planes[x, y].transform.position.x, Planes[x, y].transform.position.y, Planes[x, y].transform.position.z + 2.5f)
-                            , Quaternion.Euler(0, 0, 0), Planes[x, y].transform.transform);
+                            , Quaternion.Euler(0, 0, 0), Planes[x, y].transform);
 
                         if (UnityEngine.Random.Range(0, 6) == 5)
                         {
@@ -1210,7 +1210,7 @@ public class Level : MonoBehaviour
             {
                 if (Planes[x, y] != null)
                 {
-                    Destroy(Planes[x, y].gameObject);
+                    Destroy(Planes[x, y]);
                 }
             }
         }
@@ -1221,7 +1221,7 @@ public class Level : MonoBehaviour
             {
                 if (Tower[x, y] != null)
                 {
-                    Destroy(Tower[x, y].gameObject);
+                    Destroy(Tower[x, y]);
                 }
             }
         }

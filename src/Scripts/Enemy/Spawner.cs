@@ -29,7 +29,7 @@ public class Spawner : MonoBehaviour
             {
                 if (Spawned == null)
                 {
-                    GameObject new_spawn = Instantiate(Spawned_prefabs[UnityEngine.Random.Range(0, Spawned_prefabs.Count)], transform.position, Quaternion.identity) as GameObject;
+                    GameObject new_spawn = Instantiate(Spawned_prefabs[UnityEngine.Random.Range(0, Spawned_prefabs.Count)], transform.position, Quaternion.identity);
                     Enemy new_enemy = new_spawn.GetComponent<Enemy>();
                     new_enemy.SetRandomPoint();
                     new_enemy.mother = this;

@@ -31,7 +31,7 @@ public class PlayerGUI : MonoBehaviour
     }
     public void TimerUpdate(int t,int m)
     {
-        Timer_t.text = "Time " + m.ToString() + ":" + t.ToString(); ;
+        Timer_t.text = "Time " + m.ToString() + ":" + t.ToString();
     }
     public void UpdateInvisibleTimer(int t)
     {

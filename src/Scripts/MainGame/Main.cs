@@ -210,7 +210,7 @@ public class Main : MonoBehaviour
         {
             if(All_decals[i]!=null)
             {
-                Destroy(All_decals[i].gameObject);
+                Destroy(All_decals[i]);
             }
         }
         All_decals.Clear();

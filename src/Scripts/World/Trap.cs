@@ -22,7 +22,7 @@ public class Trap : MonoBehaviour
 
                 case 1:
                     used = true;
-                    GameObject new_b = Instantiate(Used_obj, new Vector3(transform.position.x, transform.position.y + 5, transform.position.z), Quaternion.identity) as GameObject;
+                    GameObject new_b = Instantiate(Used_obj, new Vector3(transform.position.x, transform.position.y + 5, transform.position.z), Quaternion.identity);
                     new_b.GetComponent<Bomb>().StartBomb();
                     gameObject.SetActive(false);
 
