@@ -115,7 +115,7 @@ public class Enemy : MonoBehaviour
         anim.SetBool("Boom", true);
         nma.enabled = false;
         hp = 1;
-        create_obj = Instantiate(bomb_prefabs, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.Euler(new Vector3(45, 0, 0)));
+        create_obj = Instantiate(bomb_prefabs, this.transform.position, Quaternion.Euler(new Vector3(45, 0, 0)));
         Bomb bomb = create_obj.GetComponent<Bomb>();
         bomb.rgb.isKinematic = true;
         bomb.StartBomb();

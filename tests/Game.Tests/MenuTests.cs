@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 6: the start, the menus, the options, Android, costumes, level count and modes.
+// The start, the menus, the options, Android, costumes, level count and modes.
 public class MenuTests
 {
     static GameObject Obj(string name) => GameObject.Find(name);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 7 to 19: a run from a new game to the results or to death.
+// A run from a new game to the results or to death.
 public class RunTests
 {
     [Fact]

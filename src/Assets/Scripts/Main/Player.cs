@@ -869,7 +869,7 @@ public class Player : MonoBehaviour
                         }
                         if(new_pos == true)
                         {
-                            transform.position = new Vector3(Main.level.light_pos[pos].parent.transform.position.x, Main.level.light_pos[pos].parent.transform.position.y + 1f, Main.level.light_pos[pos].parent.transform.position.z);
+                            transform.position = new Vector3(Main.level.light_pos[pos].parent.position.x, Main.level.light_pos[pos].parent.position.y + 1f, Main.level.light_pos[pos].parent.position.z);
                             change = true;
                         }
                         Debug.Log("tp");
